@@ -23,7 +23,7 @@ namespace ClassLib
 
         public DataTableReader executeReader()
         {
-            String sqlCommand = "sqlcommand=" + commandText;
+            String sqlCommand = "sqlcommand=" + Uri.EscapeDataString(commandText);
             if (_sessionid != "") {
                 sqlCommand = sqlCommand + "&sessionid=" + _sessionid;
             }
