@@ -49,7 +49,7 @@ namespace ClassLib
                 HttpWebResponse response = (HttpWebResponse) myRequest.GetResponse();
 
                 using (var streamReader = new StreamReader(response.GetResponseStream())) {
-                    httpStr = httpStr + streamReader.ReadToEnd().ToString();
+                    httpStr = httpStr + streamReader.ReadToEnd();
                 }
             }
             catch (Exception)
