@@ -57,7 +57,6 @@ namespace ClassLib
                 // resta tutto a valori di partenza
             }
 
-            String response_str = httpStr;
             DataTable tb = new DataTable();
             DataTableReader dt;
 
@@ -65,7 +64,7 @@ namespace ClassLib
             try
             {
                 XmlDocument doc = new XmlDocument();
-                doc.LoadXml(response_str);
+                doc.LoadXml(httpStr);
                 XmlNodeList nodes = doc.GetElementsByTagName("record");
                 
                 foreach( XmlNode node in nodes )
